@@ -42,7 +42,8 @@ namespace UnityEngine
         {
             frameCount++;
             Time.time += Time.deltaTime;
-            for (var fresh = Behaviours().Where(b => !b.awoken).ToList(); fresh.Count > 0; fresh = Behaviours().Where(b => !b.awoken).ToList())
+            List<MonoBehaviour> fresh;
+            while ((fresh = Behaviours().Where(b => !b.awoken).ToList()).Count > 0)
             {
                 fresh.ForEach(b => b.awoken = true);
                 fresh.ForEach(b => Send(b, "Awake"));
