@@ -95,9 +95,13 @@ namespace UnityEngine
                 float enter = 0, exit = float.PositiveInfinity;
                 for (int axis = 0; axis < 3; axis++)
                 {
+                    if (direction[axis] == 0)
+                    {
+                        // Parallel to this axis's faces: a miss unless the origin lies between them
+                        if (origin[axis] < low[axis] || origin[axis] > high[axis]) exit = -1;
+                        continue;
+                    }
                     float t1 = (low[axis] - origin[axis]) / direction[axis], t2 = (high[axis] - origin[axis]) / direction[axis];
-                    if (direction[axis] == 0 && (origin[axis] < low[axis] || origin[axis] > high[axis])) exit = -1;
-                    if (direction[axis] == 0) continue;
                     enter = Math.Max(enter, Math.Min(t1, t2));
                     exit = Math.Min(exit, Math.Max(t1, t2));
                 }
