@@ -139,6 +139,7 @@ public static class Scenes
 
         cameraPivot = Add<CameraBehaviour>("CameraPivot", null, new Vector3(90, 0, 75));
         cameraPivot.movementSpeed = 20;
+        cameraPivot.rotationSpeed = 50;
         Add<Camera>("FarmCamera", cameraPivot.transform, new Vector3(0, 40, -40));
 
         var overlay = Add<EffectOverlayManager>("EffectOverlay");

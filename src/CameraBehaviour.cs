@@ -45,8 +45,8 @@ public class CameraBehaviour : MonoBehaviour
         transform.position = new Vector3(Mathf.Clamp(transform.position.x, 30f,160f), 0, Mathf.Clamp(transform.position.z, 30f, 160f));
 
         var aux = Input.GetAxis("CamRotation");
-        // Yaws the pivot by the raw CamRotation axis value each frame.
-        transform.Rotate(new Vector3(0, aux, 0));
+        // Yaws the pivot by rotationSpeed degrees a second while CamRotation is held.
+        transform.Rotate(new Vector3(0, aux * rotationSpeed * Time.deltaTime, 0));
 
     }
 }

@@ -103,7 +103,7 @@ public class CardDropZoneBehaviour : MonoBehaviour
             _cardsAnimator.SetTrigger(OnCardPlayed);
             gM.currentPhase = GameManager.RoundPhases.StartTurn;
             // select the card you are about to play
-            int index = capacity - cardLeft;
+            int index = _cards.Count - cardLeft;
             Debug.Log("Playing card: " + index);
             CardBehaviorScript card = _cards[index];
             EnvCardSO cardSO = card.cardSO;

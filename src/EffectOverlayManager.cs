@@ -19,8 +19,8 @@ public class EffectOverlayManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Start replaces any list set in the Inspector with an empty one.
-        overlays = new List<Overlay>();
+        // Start keeps any list set in the Inspector, and makes an empty one only when none is set.
+        overlays ??= new List<Overlay>();
         // The Image is expected on the first grandchild.
         imgComponent = transform.GetChild(0).GetChild(0);
     }

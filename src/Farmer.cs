@@ -28,6 +28,8 @@ public class Farmer : MonoBehaviour
     private Animator _farmerAnimator;
     private TractorDriver _tractorDriver;
     private int _fieldsLeft;
+    // One generator for every draw, so that draws made in the same clock tick still differ.
+    private readonly Random _random = new Random();
 
     [SerializeField] private float fertilizerCost = .5f;
     [SerializeField] private float waterCost = .3f;
@@ -53,7 +55,7 @@ public class Farmer : MonoBehaviour
             // Weighted draw against the cumulative sums. Against 0.25, 0.5, 1.0, a draw of 0.6
             // picks the third crop. If float rounding keeps the sum below the draw, the field gets
             // no entry.
-            var randomDraw = new Random().NextDouble();
+            var randomDraw = _random.NextDouble();
             var cumulativeProbability = 0.0f;
             
             for (int i = 0; i < relativeLikelihood.Count(); i++)
@@ -141,9 +143,6 @@ public class Farmer : MonoBehaviour
         }
 
         // Apply decaying randomness
-        Random rand = new Random();
-        Random rand2 = new Random();
-        
         // Decay grows with balance. A balance of 100 gives ln(101)/5 ≈ 0.92, so extra care is
         // skipped about 92% of the time. At balance 0 decay is 0. At -1 or below the log is
         // -infinity or NaN, and the skip never happens.
@@ -155,12 +154,12 @@ public class Farmer : MonoBehaviour
         // the time. Values of 1 or more always fertilize.
         float needWater = (f.waterLevel * f.sunLevel) / (f.fertilityLevel * f.fertilityLevel);
 
-        if (rand.NextDouble() < decay)
+        if (_random.NextDouble() < decay)
         {
             return;
         }
 
-        if (rand2.NextDouble() < needWater)
+        if (_random.NextDouble() < needWater)
         {
             f.Fertilize();
             // Care costs go into the yearly expenses, not straight into the balance.

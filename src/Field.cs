@@ -84,6 +84,7 @@ public class Field : MonoBehaviour
     {
         cropType = crop;
         _plantHealth = 1f;
+        _yield = 0f;
         UpdateUI();
         _gl.spawnCrop(crop.name);
         _gl.grow(GameManager.Instance.curTurnNum-cropType.startPeriod, cropType.endPeriod - cropType.startPeriod);

@@ -204,7 +204,8 @@ public class GameTests
     {
         StartGame();
         var field = Scenes.fields[0];
-        Assert.Equal(10f, field.Plant(Scenes.Crop("WheatCrop", "Wheat", 1, 4, 5, 0, 0, 10, 1)));
+        var wheat = Scenes.Crop("WheatCrop", "Wheat", 1, 4, 5, 0, 0, 10, 1);
+        Assert.Equal(10f, field.Plant(wheat));
         var model = field.transform.GetChild(1);
         Assert.Equal("WheatCrop", model.name);
         Assert.Equal(Vector3.zero, model.localScale);
@@ -222,6 +223,9 @@ public class GameTests
         Host.Frame();
         Assert.Equal(1, field.transform.childCount);
         Assert.Equal(new[] { "Empty Field", "Sun info: --.--", "Soil info: --.--", "Water info: --.--" }, Labels(field));
+        // A replanted crop starts with no yield of its own.
+        field.Plant(wheat);
+        Assert.Equal(0f, field.Harvest());
     }
 
     [Fact]
