@@ -49,31 +49,30 @@ public class Field : MonoBehaviour
         sunLevel += sunUpdate * sunLevel - (cropType.sunConsumption * 0.01f); // Subtract sun level based on cropType
         fertilityLevel += fertilityUpdate * fertilityLevel - (cropType.soilConsumption * 0.01f); // Subtract fertility level based on cropType
 
-        // Here f holds sun and s holds soil.
-        var w = _env.waterElementFactor * waterLevel;
-        var f = _env.sunElementFactor * sunLevel;
-        var s = _env.soilElementFactor * fertilityLevel;
+        var water = _env.waterElementFactor * waterLevel;
+        var sun = _env.sunElementFactor * sunLevel;
+        var soil = _env.soilElementFactor * fertilityLevel;
 
         // Handling debuffs and decay in case the Fields don't have enough elements
-        if (w < 0)
+        if (water < 0)
         {
-            w = 0;
+            water = 0;
             _plantHealth *= decayFactor;
         }
 
-        if (f < 0)
+        if (sun < 0)
         {
-            f = 0;
+            sun = 0;
             _plantHealth *= decayFactor;
         }
 
-        if (s < 0)
+        if (soil < 0)
         {
-            s = 0;
+            soil = 0;
             _plantHealth *= decayFactor;
         }
 
-        _yield += _env.defaultYield * (w + f + s);
+        _yield += _env.defaultYield * (water + sun + soil);
         // The growth stage is the turns since startPeriod, out of the crop's full span.
         _gl.grow(GameManager.Instance.curTurnNum-cropType.startPeriod, cropType.endPeriod - cropType.startPeriod);
         UpdateUI();
