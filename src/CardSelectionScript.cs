@@ -5,7 +5,7 @@ public class CardSelectionScript : MonoBehaviour
 {
     [SerializeField] private GameObject parent;
 
-    Vector3 mousePos;
+    Vector3 mouseOffset;
 
     private CardBehaviorScript cardBehaviorScript;
     
@@ -25,7 +25,7 @@ public class CardSelectionScript : MonoBehaviour
     {
         // Screen offset between the cursor and the card, so the card does not jump onto the cursor
         // when dragging starts.
-        mousePos = Input.mousePosition - GetScreenPos();
+        mouseOffset = Input.mousePosition - GetScreenPos();
     }
 
     // While mouse dragging the card over
@@ -34,7 +34,7 @@ public class CardSelectionScript : MonoBehaviour
         Transform cardTransform = parent.transform;
         // The mouse z is 0, so subtracting the offset restores the card's screen depth. The card
         // is then shifted one unit along -z.
-        cardTransform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition - mousePos) - Vector3.forward;
+        cardTransform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition - mouseOffset) - Vector3.forward;
     }
 
     private void OnMouseUp()
