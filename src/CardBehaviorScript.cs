@@ -121,8 +121,7 @@ public class CardBehaviorScript : MonoBehaviour
             {
                 if (hit.collider.tag == "CardDropZone")
                 {
-                    var t = hit.transform;
-                    CardDropZoneBehaviour cardDropZone = t.GetComponent<CardDropZoneBehaviour>();
+                    CardDropZoneBehaviour cardDropZone = hit.transform.GetComponent<CardDropZoneBehaviour>();
 
                     // If the queue is full, reset parent card position
                     if (cardDropZone.IsFull())

@@ -34,8 +34,7 @@ public class CardDropZoneBehaviour : MonoBehaviour
     void Start()
     {
         _cardsAnimator = GetComponent<Animator>();
-        GameObject _farmerCharacter = GameObject.FindGameObjectWithTag("Farmer");
-        farmer = _farmerCharacter.GetComponent<Farmer>();
+        farmer = GameObject.FindGameObjectWithTag("Farmer").GetComponent<Farmer>();
         
         _cards = new List<CardBehaviorScript>();
         _envMan = EnvironmentManager.Instance;

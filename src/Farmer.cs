@@ -146,7 +146,7 @@ public class Farmer : MonoBehaviour
         // Decay grows with balance. A balance of 100 gives ln(101)/5 ≈ 0.92, so extra care is
         // skipped about 92% of the time. At balance 0 decay is 0. At -1 or below the log is
         // -infinity or NaN, and the skip never happens.
-        var expectedHarvest = (double)balance + 1;
+        var expectedHarvest = balance + 1;
         
         var decay = Math.Log(expectedHarvest) / 5;
 
