@@ -62,7 +62,7 @@ public class CardDropZoneBehaviour : MonoBehaviour
     public void EvaluateRound()
     {
         // If we have a full queue, evaluate the round
-        if (transform.childCount > 3)
+        if (transform.childCount > capacity)
         {
             StartCoroutine(EvaluateRoundCoroutine());
         }
