@@ -152,14 +152,14 @@ public class Farmer : MonoBehaviour
 
         // With the default levels, 0.6 * 0.65 / 0.7² ≈ 0.80, so fertilizing is chosen about 80% of
         // the time. Values of 1 or more always fertilize.
-        float needWater = (f.waterLevel * f.sunLevel) / (f.fertilityLevel * f.fertilityLevel);
+        float needFertilizer = (f.waterLevel * f.sunLevel) / (f.fertilityLevel * f.fertilityLevel);
 
         if (_random.NextDouble() < decay)
         {
             return;
         }
 
-        if (_random.NextDouble() < needWater)
+        if (_random.NextDouble() < needFertilizer)
         {
             f.Fertilize();
             // Care costs go into the yearly expenses, not straight into the balance.
